@@ -1,0 +1,20 @@
+using CommonFramework.Runtime;
+using GamePlay.Managers;
+using UnityEngine;
+
+namespace GamePlay
+{
+    public class GameStart : MonoBehaviour
+    {
+        /// <summary>
+        /// Order matters: LevelMgr must be set up before GameMgr.Init assigns its callbacks, and
+        /// StartGame needs the state machine that Init creates.
+        /// </summary>
+        void Awake()
+        {
+            GamePlay.Managers.LevelMgr.Instance.Init();
+            GamePlay.Managers.GameMgr.Instance.Init();
+            GamePlay.Managers.GameMgr.Instance.StartGame();
+        }
+    }
+}

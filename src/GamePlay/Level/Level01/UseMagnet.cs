@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace GamePlay.Level.Level01
+{
+    /// <summary>
+    /// Called from an animation event; hides itself, then tells the listener.
+    /// </summary>
+    public class UseMagnet : MonoBehaviour
+    {
+        public Action OnUseMagnetAnimationComplete;
+
+        /// <summary>
+        /// 动画事件调用
+        /// </summary>
+        public void OnAnimationComplete()
+        {
+            this.gameObject.SetActive(false);
+            OnUseMagnetAnimationComplete?.Invoke();
+        }
+    }
+}
