@@ -142,7 +142,7 @@ namespace Runtime.Common.Extensions
 
         /// <summary>
         /// This walks from the last item to the first, passing each item's index in the source.
-        /// Items below endIndex are skipped. The source is enumerated twice.
+        /// Items above beginIndex and below endIndex are skipped. The source is enumerated twice.
         /// </summary>
         public static IEnumerable<T> ReverseForEach<T>(this IEnumerable<T> source, Action<T, int> action, int beginIndex = -1, int endIndex = 0)
         {
@@ -157,7 +157,8 @@ namespace Runtime.Common.Extensions
                 
                 if (index > beginIndex && beginIndex != -1)
                 {
-                    break;
+                    index--;
+                    continue;
                 }
                 
                 action(item, index--);
@@ -178,7 +179,8 @@ namespace Runtime.Common.Extensions
                 }
                 if (index > beginIndex && beginIndex != -1)
                 {
-                    break;
+                    index--;
+                    continue;
                 }
                 action(item);
                 index--;

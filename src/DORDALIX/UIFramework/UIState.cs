@@ -1,0 +1,8 @@
+namespace DORDALIX.UIFramework
+{
+    public enum UIState
+    {
+        Opened,
+        Closed,
+    }
+}

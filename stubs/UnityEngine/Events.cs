@@ -1,0 +1,5 @@
+// Stand-in for Unity's events namespace (UnityEngine.Events).
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}
