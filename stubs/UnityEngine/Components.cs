@@ -211,6 +211,20 @@ namespace UnityEngine
         }
 
         internal Camera EventCamera => renderMode == RenderMode.ScreenSpaceOverlay ? null : worldCamera;
+
+        private void OnEnable() => Fit();
+
+        /// <summary>A root overlay canvas covers the screen, scaled by its CanvasScaler.</summary>
+        internal void Fit()
+        {
+            if (renderMode != RenderMode.ScreenSpaceOverlay || transform.parent && transform.parent.GetComponentInParent<Canvas>()
+                || transform is not RectTransform rt) return;
+            float scale = GetComponent<UI.CanvasScaler>()?.ScaleFactor ?? 1;
+            rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(Screen.width / scale, Screen.height / scale);
+            rt.localScale = new Vector3(scale, scale, 1);
+            rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        }
     }
 
     public class CanvasGroup : Behaviour

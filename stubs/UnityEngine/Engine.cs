@@ -31,15 +31,21 @@ namespace UnityEngine
         /// <summary>Registers the code that builds a scene, loaded by name through SceneManager.</summary>
         public static void RegisterScene(string name, Action build) => SceneManager.builders[name] = build;
 
-        /// <summary>Registers an asset for Resources.Load; a GameObject becomes a prefab, outside the scene.</summary>
+        /// <summary>
+        /// Registers an asset for Resources.Load. A GameObject becomes a prefab, outside the scene,
+        /// with an active root; build it inactive so that nothing in it wakes.
+        /// </summary>
         public static void RegisterAsset(string path, Object asset)
         {
             if (asset is GameObject go)
+            {
                 foreach (var t in go.GetComponentsInChildren<Transform>(true))
                 {
                     t.gameObject.isAsset = true;
                     t.gameObject.UpdateActive(false);
                 }
+                go.activeSelf_ = true;
+            }
             Resources.assets[path] = asset;
         }
 
@@ -119,6 +125,8 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> nextFrame = new List<(MonoBehaviour, IEnumerator)>();
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> endOfFrame = new List<(MonoBehaviour, IEnumerator)>();
         internal static event Action EndOfFrame;
+        private const float FixedStep = 0.02f;
+        private static float fixedTime;
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static void OnEndOfFrame(Action action) => EndOfFrame += action;
@@ -140,6 +148,14 @@ namespace UnityEngine
             var live = Live().ToList();
             foreach (var b in live.Where(b => !b.started))
                 if (b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+            for (fixedTime += deltaTime; fixedTime >= FixedStep; fixedTime -= FixedStep)
+                foreach (var b in live)
+                    if (b.isActiveAndEnabled) Send(b, "FixedUpdate");
+            var camera = Object.FindObjectOfType<Camera>();
+            if (camera)
+                foreach (var collider in Physics2D.At(camera.ScreenToWorldPoint(Input.mousePosition)).ToList())
+                    foreach (var b in collider.GetComponents<Behaviour>())
+                        if (b.isActiveAndEnabled) Send(b, "OnMouseOver");
             foreach (var b in live)
                 if (b.isActiveAndEnabled) Send(b, "Update");
             foreach (var due in invokes.Where(i => i.time <= Time.time + 1e-4f).ToList())

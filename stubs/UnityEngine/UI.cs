@@ -176,6 +176,14 @@ namespace UnityEngine.UI
         public ScaleMode uiScaleMode;
         public ScreenMatchMode screenMatchMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
+
+        /// <summary>Expand keeps the whole reference resolution on screen; the other modes are plain here.</summary>
+        internal float ScaleFactor => uiScaleMode != ScaleMode.ScaleWithScreenSize ? 1
+            : screenMatchMode == ScreenMatchMode.Shrink ? Mathf.Max(Screen.width / referenceResolution.x, Screen.height / referenceResolution.y)
+            : Mathf.Min(Screen.width / referenceResolution.x, Screen.height / referenceResolution.y);
+
+        protected override void OnEnable() => GetComponent<Canvas>()?.Fit();
+        protected virtual void Update() => GetComponent<Canvas>()?.Fit();
     }
 
     /// <summary>Finds the raycast-target graphics of its canvas under a screen point.</summary>
