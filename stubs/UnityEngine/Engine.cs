@@ -290,6 +290,14 @@ namespace UnityEngine
                         yield return f;
         }
 
+        /// <summary>Serialized lists and arrays start empty, never null, as the engine's serializer leaves them.</summary>
+        internal static void InitSerializedLists(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+                if (f.GetValue(c) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                    f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+        }
+
         private static void CopyFields(object source, object copy, Dictionary<Object, Object> map)
         {
             (source as ISerializationCallbackReceiver)?.OnBeforeSerialize();

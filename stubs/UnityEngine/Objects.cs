@@ -126,6 +126,7 @@ namespace UnityEngine
                 return transform.BecomeRect();
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            Engine.InitSerializedLists(c);
             c.Attach(this);
             if (c is Behaviour b && wasActive) { b.EnsureAwake(); if (b.enabled && wasActive && !b.destroyed) b.SetLive(true); }
             return c;

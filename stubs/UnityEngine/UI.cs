@@ -163,8 +163,8 @@ namespace UnityEngine.UI
         public RectTransform fillRect;
         [SerializeField] private float m_MinValue, m_MaxValue = 1, m_Value;
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
+        public float minValue { get => m_MinValue; set { m_MinValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); } }
         public virtual float value { get => m_Value; set => m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
     }
 
