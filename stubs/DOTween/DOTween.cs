@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InBack, OutBack }
+    public enum Ease { Unset, Linear, OutQuad, InBack, OutBack }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -88,7 +88,6 @@ namespace DG.Tweening
         public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
         public float Elapsed(bool includeLoops = true) => includeLoops ? position : Local(position, LoopIndex(position));
         public void Pause() => playing = false;
-        public void Play() => playing = true;
 
         public void Kill(bool complete = false)
         {
@@ -153,7 +152,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.InBack: return t * t * ((Back + 1) * t - Back);
                 case Ease.OutBack: t -= 1; return t * t * ((Back + 1) * t + Back) + 1;
                 default: return -t * (t - 2);

@@ -231,7 +231,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 
     public static class RectTransformUtility

@@ -65,7 +65,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Application
@@ -75,7 +74,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
     }
 
@@ -85,7 +83,6 @@ namespace UnityEngine
         internal static bool pendingPressed, pressed, down, up;
 
         public static Vector3 mousePosition => position;
-        public static bool GetMouseButton(int button) => button == 0 && pressed;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
     }
@@ -139,7 +136,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             Input.down = Input.pendingPressed && !Input.pressed;
             Input.up = !Input.pendingPressed && Input.pressed;
             Input.pressed = Input.pendingPressed;

@@ -230,8 +230,6 @@ namespace UnityEngine
 
         public Transform parent { get => parent_; set => SetParent(value, true); }
         public Transform root => parent_ == null ? this : parent_.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 localEulerAngles

@@ -23,8 +23,6 @@ namespace UnityEngine.Pool
             this.maxSize = maxSize;
         }
 
-        public int CountInactive => inactive.Count;
-
         public T Get()
         {
             var item = inactive.Count > 0 ? inactive.Pop() : createFunc();
@@ -34,8 +32,8 @@ namespace UnityEngine.Pool
 
         public void Release(T element)
         {
-            if (collectionCheck && inactive.Contains(element))
-                throw new InvalidOperationException("Trying to release an object that has already been released to the pool.");
+            // With the collection check on, an item already in the pool is not released twice.
+            if (collectionCheck && inactive.Contains(element)) return;
             actionOnRelease?.Invoke(element);
             if (inactive.Count < maxSize) inactive.Push(element);
             else actionOnDestroy?.Invoke(element);

@@ -13,8 +13,7 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
-        public int materialReferenceIndex, vertexIndex, lineNumber;
+        public int materialReferenceIndex, vertexIndex;
     }
 
     public struct TMP_MeshInfo
@@ -24,7 +23,7 @@ namespace TMPro
 
     public class TMP_TextInfo
     {
-        public int lineCount, characterCount;
+        public int lineCount;
         public TMP_LineInfo[] lineInfo = new TMP_LineInfo[0];
         public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
         public TMP_MeshInfo[] meshInfo = { new TMP_MeshInfo { vertices = new Vector3[0] } };
@@ -58,7 +57,7 @@ namespace TMPro
                 textInfo.lineInfo[line].firstCharacterIndex = chars.Count;
                 for (int i = 0; i < lines[line].Length; i++)
                 {
-                    chars.Add(new TMP_CharacterInfo { character = lines[line][i], vertexIndex = verts.Count, lineNumber = line });
+                    chars.Add(new TMP_CharacterInfo { vertexIndex = verts.Count });
                     float x = i * characterWidth, y = -line * lineHeight;
                     verts.Add(new Vector3(x, y - lineHeight));
                     verts.Add(new Vector3(x, y));
@@ -66,10 +65,9 @@ namespace TMPro
                     verts.Add(new Vector3(x + characterWidth, y - lineHeight));
                 }
                 textInfo.lineInfo[line].lastCharacterIndex = chars.Count - 1;
-                if (line < lines.Length - 1) chars.Add(new TMP_CharacterInfo { character = '\n', vertexIndex = verts.Count, lineNumber = line });
+                if (line < lines.Length - 1) chars.Add(new TMP_CharacterInfo { vertexIndex = verts.Count });
             }
             textInfo.lineCount = lines.Length;
-            textInfo.characterCount = chars.Count;
             textInfo.characterInfo = chars.ToArray();
             textInfo.meshInfo[0].vertices = verts.ToArray();
         }

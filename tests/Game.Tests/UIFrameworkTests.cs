@@ -24,6 +24,7 @@ namespace Game.Tests
         public UIFrameworkTests()
         {
             EngineHost.Reset();
+            Screen.SetResolution(1920, 1080, true);
             SampleAssets.RegisterUIRoot();
             SampleAssets.RegisterSamplePanel(needGlobalMask: true);
             var other = new GameObject(typeof(OtherPanel).FullName);
