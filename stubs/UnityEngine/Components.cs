@@ -181,7 +181,7 @@ namespace UnityEngine
             clipTime += deltaTime;
             foreach (var e in clip.events)
                 if (e.time > from - 1e-5f && e.time <= clipTime + 1e-5f && playing == clip && isActiveAndEnabled)
-                    Engine.Send(this, e.functionName, true);
+                    Engine.SendToObject(this, e.functionName);
             if (playing == clip && clipTime >= clip.length) playing = null;
         }
     }

@@ -237,7 +237,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to every awake behaviour on the component's object.</summary>
-        internal static void Send(Component on, string method, bool toObject)
+        internal static void SendToObject(Component on, string method)
         {
             foreach (var b in on.gameObject.components.OfType<Behaviour>().ToList())
                 if (b.awoken && !b.destroyed) Send(b, method);

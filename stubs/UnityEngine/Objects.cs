@@ -60,7 +60,6 @@ namespace UnityEngine
             var copy = Engine.CloneHierarchy(root, map, parent);
             Engine.CopySerializedFields(map);
             foreach (var go in map.Values.OfType<GameObject>()) go.isAsset = false;
-            copy.transform.SetParent(parent, false);
             copy.name = root.name + "(Clone)";
             copy.UpdateActive(true);
             return (T)map[original];
@@ -108,7 +107,7 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
             {
                 if (c is not Behaviour b) continue;
-                if (now) { b.EnsureAwake(); if (b.enabled && wasActive) b.SetLive(true); }
+                if (now) b.Wake();
                 else b.SetLive(false);
             }
         }
@@ -128,7 +127,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             Engine.InitSerializedLists(c);
             c.Attach(this);
-            if (c is Behaviour b && wasActive) { b.EnsureAwake(); if (b.enabled && wasActive && !b.destroyed) b.SetLive(true); }
+            if (c is Behaviour b && wasActive) b.Wake();
             return c;
         }
 
@@ -205,6 +204,13 @@ namespace UnityEngine
             Engine.Send(this, "Awake");
         }
 
+        /// <summary>Awake on first activation, then OnEnable if it is enabled and its object still active.</summary>
+        internal void Wake()
+        {
+            EnsureAwake();
+            if (enabled && gameObject.wasActive) SetLive(true);
+        }
+
         internal void SetLive(bool value)
         {
             if (live == value || destroyed) return;
@@ -269,8 +275,8 @@ namespace UnityEngine
             parent_ = newParent;
             newParent?.children.Add(this);
             if (worldPositionStays) position = world;
-            if (old) Engine.Send(old, "OnTransformChildrenChanged", true);
-            if (newParent) Engine.Send(newParent, "OnTransformChildrenChanged", true);
+            if (old) Engine.SendToObject(old, "OnTransformChildrenChanged");
+            if (newParent) Engine.SendToObject(newParent, "OnTransformChildrenChanged");
             gameObject.UpdateActive(true);
         }
 
@@ -334,7 +340,7 @@ namespace UnityEngine
             var size = rect.size;
             set();
             anchoredPosition = anchored;
-            if (rect.size != size) Engine.Send(this, "OnRectTransformDimensionsChange", true);
+            if (rect.size != size) Engine.SendToObject(this, "OnRectTransformDimensionsChange");
         }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
