@@ -93,6 +93,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void U2_ClosingAPanelWithoutTheMaskLeavesItForOneThatNeedsIt()
+        {
+            SampleAssets.RegisterSamplePanel(needGlobalMask: false);
+            manager.OpenPanel<SamplePanel>();
+            manager.OpenPanel<OtherPanel>();
+            manager.ClosePanel<SamplePanel>();
+            Assert.True(manager.GlobalMaskCanvas.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void U3_SubUIsAreRecordedAndRaiseTheirEvents()
         {
             var panel = manager.OpenPanel<SamplePanel>();
@@ -160,14 +170,30 @@ namespace Game.Tests
             Assert.InRange(counts["fixed"], 5, 6);
             Assert.Equal(6, counts["over"]);
             go.RemoveMonoEventListener(MonoEventType.Update, update);
-            Assert.False(go.GetComponent<MonoEventListener>().enabled);
             Frame();
-            Assert.Equal(6, counts["late"]);
+            Assert.Equal(6, counts["update"]);
             go.transform.RemoveAllMonoEventListeners();
             go.AddMonoEventListener(MonoEventType.Destroy, Count("destroy"));
             UnityEngine.Object.Destroy(go);
             Frame();
             Assert.Equal(1, counts["destroy"]);
+        }
+
+        [Fact]
+        public void U5_RemovingOneListenerKeepsTheOthersUntilAllAreGone()
+        {
+            var go = new GameObject("Ticker");
+            var updates = 0;
+            Action<object[]> update = args => updates++;
+            Action<object[]> late = args => { };
+            go.AddMonoEventListener(MonoEventType.Update, update);
+            go.AddMonoEventListener(MonoEventType.LateUpdate, late);
+            go.RemoveMonoEventListener(MonoEventType.LateUpdate, late);
+            go.RemoveMonoEventListener(MonoEventType.Destroy, late);
+            Frame();
+            Assert.Equal(1, updates);
+            go.RemoveMonoEventListener(MonoEventType.Update, update);
+            Assert.False(go.GetComponent<MonoEventListener>().enabled);
         }
 
         private static T Profiled<T>(Action<T> setUp) where T : GraphicProfile
@@ -274,6 +300,11 @@ namespace Game.Tests
             EngineHost.SetMouse(Middle, false);
             manager.TriggerUIEventAtCurrentInputPosition(ExecuteEvents.pointerClickHandler);
             Assert.Equal(2, clicks);
+            Vector2 clickedAt = default;
+            panel.Button.AddUIEventListener(UIEventType.PointerClick, (d, a) => clickedAt = ((PointerEventData)d).position);
+            EngineHost.SetMouse(new Vector2(1800, 1000), false);
+            manager.TriggerUIEventAtScreenPosition(ExecuteEvents.pointerClickHandler, new Vector2(1010, 540));
+            Assert.Equal(new Vector2(1010, 540), clickedAt);
             LayoutRebuilder.MarkLayoutForRebuild(panel.RectTransform);
             Assert.True(manager.IsLayoutInRebuildQueue(panel.RectTransform));
             Frame();

@@ -94,9 +94,9 @@ namespace DORDALIX.UIFramework
             if (GetMonoEvent(eventType, listener, out MonoEvent monoEvent))
             {
                 monoEvent.RemoveListener(triggerEvent);
-                // Only this one event's count is checked here. Disabling stops every per-frame
-                // callback on the component, including those on other events.
-                if (monoEvent.Count == 0)
+                // The component is disabled only when all of its events are empty, not just this
+                // one.
+                if (listener.EventCount == 0)
                 {
                     listener.enabled = false;
                 }

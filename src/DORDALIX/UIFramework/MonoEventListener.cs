@@ -64,6 +64,15 @@ namespace DORDALIX.UIFramework
         public MonoEvent OnFixedUpdateEvent => onFixedUpdateEvent ??= new MonoEvent();
         public MonoEvent OnDestroyEvent => onDestroyEvent ??= new MonoEvent();
 
+        /// <summary>
+        /// The total of registered delegates across all five events.
+        /// </summary>
+        public int EventCount => OnMouseOverEvent.Count
+            + OnUpdateEvent.Count
+            + OnLateUpdateEvent.Count
+            + OnFixedUpdateEvent.Count
+            + OnDestroyEvent.Count;
+
         public void OnMouseOver() => OnMouseOverEvent?.Trigger();
         private void Update() => OnUpdateEvent?.Trigger();
         private void LateUpdate() => OnLateUpdateEvent?.Trigger();

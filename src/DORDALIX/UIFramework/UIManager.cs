@@ -207,7 +207,7 @@
 
               var pointerData = new PointerEventData(eventSystem)
               {
-                  position = eventSystem.currentInputModule.input.mousePosition
+                  position = screenPosition
               };
 
               ExecuteEvents.Execute(uiObj, pointerData, functor);
@@ -338,8 +338,8 @@
 
           public void TryHideGlobalMask()
           {
-              // The mask is hidden when at most one registered panel needs it, so one remaining
-              // requester still counts as none.
+              // The mask is hidden when at most one registered panel needs it: a closing panel
+              // asks while it is still registered, so it counts as that one.
               if (panelDict.Values.Sum(panel => panel.NeedGlobalMask ? 1 : 0) <= 1)
               {
                   GlobalMaskCanvas.gameObject.SetActive(false);

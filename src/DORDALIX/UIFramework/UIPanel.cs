@@ -67,7 +67,10 @@ namespace DORDALIX.UIFramework
         {
             // Close destroys the panel object, so a closed panel cannot be reopened; a new
             // instance has to be opened.
-            UIManager.Instance.TryHideGlobalMask();
+            if (needGlobalMask)
+            {
+                UIManager.Instance.TryHideGlobalMask();
+            }
             base.Close();
 
             //删除GameObject
