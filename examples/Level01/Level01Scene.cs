@@ -57,8 +57,9 @@ namespace Examples.Level01
 
         private static TextMeshProUGUI Text(GameObject owner, string text)
         {
-            var label = new GameObject(owner.name + "Text").AddComponent<TextMeshProUGUI>();
-            label.transform.SetParent(owner.transform, false);
+            var labelGo = new GameObject(owner.name + "Text");
+            labelGo.transform.SetParent(owner.transform, false);
+            var label = labelGo.AddComponent<TextMeshProUGUI>();
             label.text = text;
             return label;
         }
@@ -71,8 +72,10 @@ namespace Examples.Level01
             var camera = Make("MainCamera", 0, 0).AddComponent<Camera>();
             camera.transform.localPosition = new Vector3(0, 0, -10);
             camera.gameObject.AddComponent<Physics2DRaycaster>();
-            var eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+            var eventSystem = new GameObject("EventSystem");
             eventSystem.transform.SetParent(root, false);
+            eventSystem.AddComponent<EventSystem>();
+            eventSystem.AddComponent<StandaloneInputModule>();
 
             var view = Make<Level01View>("LevelView", 0, 0);
             view.MainCamera = camera;

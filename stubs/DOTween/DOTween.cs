@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, OutQuad, InBack, OutBack }
+    public enum Ease { Linear, OutQuad, InBack, OutBack }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -24,7 +24,11 @@ namespace DG.Tweening
         internal GameObject link;
         internal UnityEngine.Object target;
         internal TweenCallback onComplete;
-        internal bool active = true, playing = true, completed, started, nested;
+        internal bool active = true;
+        internal bool playing = true;
+        internal bool completed;
+        internal bool started;
+        internal bool nested;
         internal float position;
 
         internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
@@ -36,7 +40,9 @@ namespace DG.Tweening
 
         protected virtual void Startup() { }
 
-        /// <summary>Applies the tween between two times within one loop, in the loop's own direction.</summary>
+        /// <summary>
+        /// Applies the tween between two times within one loop, in the loop's own direction.
+        /// </summary>
         internal abstract void Evaluate(float from, float to);
 
         private void Segment(int loop, float from, float to)
@@ -45,10 +51,16 @@ namespace DG.Tweening
             else Evaluate(from, to);
         }
 
-        /// <summary>Moves the tween to a time counted over all its loops.</summary>
+        /// <summary>
+        /// Moves the tween to a time counted over all its loops.
+        /// </summary>
         internal void Goto(float to)
         {
-            if (!started) { started = true; Startup(); }
+            if (!started)
+            {
+                started = true;
+                Startup();
+            }
             to = Math.Clamp(to, 0, FullDuration);
             if (to < position)
             {
@@ -58,7 +70,8 @@ namespace DG.Tweening
                 completed = false;
                 return;
             }
-            int loop = LoopIndex(position), last = LoopIndex(to);
+            int loop = LoopIndex(position);
+            int last = LoopIndex(to);
             float from = position;
             for (; loop < last; loop++)
             {
@@ -79,7 +92,11 @@ namespace DG.Tweening
         internal void Update(float deltaTime)
         {
             if (!active) return;
-            if (link is not null && !link || target is not null && !target) { Kill(); return; }
+            if (link is not null && !link || target is not null && !target)
+            {
+                Kill();
+                return;
+            }
             if (playing && !completed) Goto(position + deltaTime);
         }
 
@@ -107,7 +124,9 @@ namespace DG.Tweening
         internal override void Evaluate(float from, float to) => apply(EaseCurve.Evaluate(ease, duration <= 0 ? 1 : to / duration));
     }
 
-    /// <summary>Tweens and callbacks placed on one timeline.</summary>
+    /// <summary>
+    /// Tweens and callbacks placed on one timeline.
+    /// </summary>
     public class Sequence : Tween
     {
         private readonly List<(float start, Tween tween)> tweens = new List<(float, Tween)>();
@@ -118,8 +137,18 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) => Insert(lastStart = duration, t);
         public Sequence Join(Tween t) => Insert(lastStart, t);
-        public Sequence AppendInterval(float interval) { duration += interval; return this; }
-        public Sequence AppendCallback(TweenCallback callback) { callbacks.Add((duration, callback)); return this; }
+
+        public Sequence AppendInterval(float interval)
+        {
+            duration += interval;
+            return this;
+        }
+
+        public Sequence AppendCallback(TweenCallback callback)
+        {
+            callbacks.Add((duration, callback));
+            return this;
+        }
 
         private Sequence Insert(float start, Tween t)
         {
@@ -132,7 +161,8 @@ namespace DG.Tweening
         internal override void Evaluate(float from, float to)
         {
             bool forward = to >= from;
-            float low = Math.Min(from, to), high = Math.Max(from, to);
+            float low = Math.Min(from, to);
+            float high = Math.Max(from, to);
             foreach (var (start, tween) in forward ? tweens : Enumerable.Reverse(tweens))
                 if (start <= high && start + tween.FullDuration >= low && (tween.started || forward))
                     tween.Goto(to - start);
@@ -153,7 +183,7 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InBack: return t * t * ((Back + 1) * t - Back);
-                case Ease.OutBack: t -= 1; return t * t * ((Back + 1) * t + Back) + 1;
+                case Ease.OutBack: return (t - 1) * (t - 1) * ((Back + 1) * (t - 1) + Back) + 1;
                 default: return -t * (t - 2);
             }
         }
@@ -186,7 +216,11 @@ namespace DG.Tweening
             {
                 duration = duration,
                 target = target,
-                startup = () => { start = getter(); end = endFromStart(start); },
+                startup = () =>
+                {
+                    start = getter();
+                    end = endFromStart(start);
+                },
                 apply = f => setter(lerp(start, end, f))
             });
         }
@@ -198,23 +232,39 @@ namespace DG.Tweening
             Create(getter, setter, _ => endValue, duration, Color.Lerp, null);
 
         public static Sequence Sequence() => Add(new Sequence());
-
-        public static int KillAll(bool complete = false)
-        {
-            var all = tweens.Where(t => t.active && !t.nested).ToList();
-            foreach (var tween in all) tween.Kill(complete);
-            tweens.Clear();
-            return all.Count;
-        }
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
-        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween { t.link = gameObject; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t.loops = loops == 0 ? 1 : loops;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            t.loopType = loopType;
+            return t.SetLoops(loops);
+        }
+
+        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween
+        {
+            t.link = gameObject;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
     }
 
     public static class ShortcutExtensions
@@ -231,7 +281,9 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             DOTween.Create(() => target.localScale, v => target.localScale = v, _ => endValue, duration, Lerp, target);
 
-        /// <summary>Fast takes the shortest way to each angle; FastBeyond360 turns the full difference.</summary>
+        /// <summary>
+        /// Fast takes the shortest way to each angle; FastBeyond360 turns the full difference.
+        /// </summary>
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             DOTween.Create(() => target.localEulerAngles, v => target.localEulerAngles = v,
                 s => mode == RotateMode.FastBeyond360 ? endValue
@@ -239,7 +291,7 @@ namespace DG.Tweening
                 duration, Lerp, target);
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            DOTween.Create(() => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, _ => endValue, duration,
-                (a, b, f) => a + (b - a) * f, target);
+            DOTween.Create(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a),
+                _ => endValue, duration, (a, b, f) => a + (b - a) * f, target);
     }
 }

@@ -6,12 +6,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>An orthographic camera looking along its forward axis; the screen maps onto its view.</summary>
+    /// <summary>
+    /// An orthographic camera looking along its forward axis; the screen maps onto its view.
+    /// </summary>
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5;
-        public float nearClipPlane = 0.3f;
+        private float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
 
         private float Aspect => (float)Screen.width / Screen.height;
@@ -38,16 +40,17 @@ namespace UnityEngine
         public virtual bool OverlapPoint(Vector2 point) => false;
     }
 
-    /// <summary>An axis-aligned box around its transform, scaled with it.</summary>
+    /// <summary>
+    /// An axis-aligned box around its transform, scaled with it.
+    /// </summary>
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
         public override bool OverlapPoint(Vector2 point)
         {
             var scale = transform.lossyScale;
-            var center = transform.position + new Vector3(offset.x * scale.x, offset.y * scale.y);
+            var center = transform.position;
             return Mathf.Abs(point.x - center.x) <= Mathf.Abs(size.x * scale.x) / 2
                 && Mathf.Abs(point.y - center.y) <= Mathf.Abs(size.y * scale.y) / 2;
         }
@@ -61,7 +64,9 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        /// <summary>Active colliders holding the point, nearest the camera (lowest z) first.</summary>
+        /// <summary>
+        /// Active colliders holding the point, nearest the camera (lowest z) first.
+        /// </summary>
         internal static IEnumerable<Collider2D> At(Vector2 point) =>
             Object.FindObjectsOfType<Collider2D>(false).Where(c => c.OverlapPoint(point))
                 .Reverse().OrderBy(c => c.transform.position.z);
@@ -72,30 +77,33 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Color color = Color.white;
-        public Sprite sprite;
         public int sortingOrder;
     }
 
     public enum TextureFormat { RGBA32 }
 
-    /// <summary>Sizes only: pixels are not kept.</summary>
+    /// <summary>
+    /// Sizes only: pixels are not kept.
+    /// </summary>
     public class Texture2D : Object
     {
         public int width { get; }
         public int height { get; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class Material : Object
@@ -135,6 +143,7 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         private readonly Dictionary<int, bool> parameters = new Dictionary<int, bool>();
+        private const float Margin = 1e-5f;
         private AnimationClip playing;
         private float clipTime;
 
@@ -156,7 +165,6 @@ namespace UnityEngine
             parameters[id] = value;
             if (value) Play(id);
         }
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => SetBool(id, true);
 
         private void OnEnable()
@@ -177,19 +185,20 @@ namespace UnityEngine
         {
             if (!playing) return;
             var clip = playing;
-            float from = clipTime;
+            // A time is reached once the clip's time is within Margin of it, so the summed frame
+            // lengths reach the clip's end; a pass starts at 0, so its first frame holds time 0.
+            float after = clipTime > 0 ? clipTime + Margin : float.NegativeInfinity;
             clipTime += deltaTime;
             foreach (var e in clip.events)
-                if (e.time > from - 1e-5f && e.time <= clipTime + 1e-5f && playing == clip && isActiveAndEnabled)
+                if (e.time > after && e.time <= clipTime + Margin && playing == clip && isActiveAndEnabled)
                     Engine.SendToObject(this, e.functionName);
-            if (playing == clip && clipTime >= clip.length) playing = null;
+            if (playing == clip && clipTime + Margin >= clip.length) playing = null;
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
-    [Flags]
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
+    public enum AdditionalCanvasShaderChannels { }
 
     public class Canvas : Behaviour
     {
@@ -200,7 +209,9 @@ namespace UnityEngine
         public AdditionalCanvasShaderChannels additionalShaderChannels;
         public bool vertexColorAlwaysGammaSpace;
 
-        /// <summary>The sorting order in force: its own when it overrides or is a root canvas, else its parent canvas's.</summary>
+        /// <summary>
+        /// The sorting order in force: its own when it overrides or is a root canvas, else its parent canvas's.
+        /// </summary>
         internal int EffectiveOrder
         {
             get
@@ -214,7 +225,9 @@ namespace UnityEngine
 
         private void OnEnable() => Fit();
 
-        /// <summary>A root overlay canvas covers the screen, scaled by its CanvasScaler.</summary>
+        /// <summary>
+        /// A root overlay canvas covers the screen, scaled by its CanvasScaler.
+        /// </summary>
         internal void Fit()
         {
             if (renderMode != RenderMode.ScreenSpaceOverlay || transform.parent && transform.parent.GetComponentInParent<Canvas>()
@@ -235,7 +248,9 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        /// <summary>With no camera, world units are screen pixels (an overlay canvas).</summary>
+        /// <summary>
+        /// With no camera, world units are screen pixels (an overlay canvas).
+        /// </summary>
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam ? cam.WorldToScreenPoint(worldPoint) : worldPoint;
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
@@ -244,7 +259,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        internal static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out var world);
             return rect.rect.Contains(rect.InverseTransformPoint(world));

@@ -12,23 +12,33 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    /// <summary>Host hooks: what the engine itself would do for a running game.</summary>
+    /// <summary>
+    /// Host hooks: what the engine itself would do for a running game.
+    /// </summary>
     public static class EngineHost
     {
-        /// <summary>Raised once a frame, after Update, with the frame's length (tweening engines tick here).</summary>
+        /// <summary>
+        /// Raised once a frame, after Update, with the frame's length (tweening engines tick here).
+        /// </summary>
         public static event Action<float> Tick;
 
-        /// <summary>Runs one frame of the given length in seconds.</summary>
+        /// <summary>
+        /// Runs one frame of the given length in seconds.
+        /// </summary>
         public static void RunFrame(float deltaTime) => Engine.RunFrame(deltaTime, Tick);
 
-        /// <summary>Moves the mouse; a change of <paramref name="pressed"/> is a press or a release in the next frame.</summary>
+        /// <summary>
+        /// Moves the mouse; a change of <paramref name="pressed"/> is a press or a release in the next frame.
+        /// </summary>
         public static void SetMouse(Vector2 screenPosition, bool pressed)
         {
             Input.position = screenPosition;
             Input.pendingPressed = pressed;
         }
 
-        /// <summary>Registers the code that builds a scene, loaded by name through SceneManager.</summary>
+        /// <summary>
+        /// Registers the code that builds a scene, loaded by name through SceneManager.
+        /// </summary>
         public static void RegisterScene(string name, Action build) => SceneManager.builders[name] = build;
 
         /// <summary>
@@ -44,12 +54,14 @@ namespace UnityEngine
                     t.gameObject.isAsset = true;
                     t.gameObject.UpdateActive(false);
                 }
-                go.activeSelf_ = true;
+                go.selfActive = true;
             }
             Resources.assets[path] = asset;
         }
 
-        /// <summary>Destroys every object at once and forgets pending calls, as a fresh start of the player.</summary>
+        /// <summary>
+        /// Destroys every object at once and forgets pending calls, as a fresh start of the player.
+        /// </summary>
         public static void Reset()
         {
             Engine.DestroyNow(Engine.objects.Where(go => go && go.transform.parent == null && !go.isAsset).ToList());
@@ -61,10 +73,9 @@ namespace UnityEngine
         }
     }
 
-    public static class Time
+    internal static class Time
     {
-        public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
+        internal static float time;
     }
 
     public static class Application
@@ -134,7 +145,6 @@ namespace UnityEngine
 
         internal static void RunFrame(float deltaTime, Action<float> tick)
         {
-            Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Input.down = Input.pendingPressed && !Input.pressed;
             Input.up = !Input.pendingPressed && Input.pressed;
@@ -143,7 +153,11 @@ namespace UnityEngine
             SceneManager.LoadPending();
             var live = Live().ToList();
             foreach (var b in live.Where(b => !b.started))
-                if (b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+                if (b.isActiveAndEnabled)
+                {
+                    b.started = true;
+                    Send(b, "Start");
+                }
             for (fixedTime += deltaTime; fixedTime >= FixedStep; fixedTime -= FixedStep)
                 foreach (var b in live)
                     if (b.isActiveAndEnabled) Send(b, "FixedUpdate");
@@ -201,7 +215,9 @@ namespace UnityEngine
                         each.destroyed = true;
                         objects.Remove(each);
                     }
-                    go.transform.parent_?.children.Remove(go.transform);
+                    var parent = go.transform.parentTransform;
+                    parent?.children.Remove(go.transform);
+                    if (parent) SendToObject(parent, "OnTransformChildrenChanged");
                 }
                 else if (target is Component c && !(c is Transform))
                 {
@@ -221,7 +237,9 @@ namespace UnityEngine
 
         internal static void DestroyNow(IEnumerable<GameObject> roots) => DestroyNow(roots.Cast<Object>().ToList());
 
-        /// <summary>Calls a message method declared anywhere in the component's class chain.</summary>
+        /// <summary>
+        /// Calls a message method declared anywhere in the component's class chain.
+        /// </summary>
         internal static void Send(Component target, string method)
         {
             var type = target.GetType();
@@ -232,11 +250,19 @@ namespace UnityEngine
                 methods[(type, method)] = info;
             }
             if (info == null) return;
-            try { info.Invoke(target, null); }
-            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            try
+            {
+                info.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
-        /// <summary>Sends a message to every awake behaviour on the component's object.</summary>
+        /// <summary>
+        /// Sends a message to every awake behaviour on the component's object.
+        /// </summary>
         internal static void SendToObject(Component on, string method)
         {
             foreach (var b in on.gameObject.components.OfType<Behaviour>().ToList())
@@ -246,7 +272,7 @@ namespace UnityEngine
         internal static GameObject CloneHierarchy(GameObject source, Dictionary<Object, Object> map, Transform parent)
         {
             var copy = new GameObject(source.name) { isAsset = true, wasActive = false, layer = source.layer };
-            copy.activeSelf_ = source.activeSelf_;
+            copy.selfActive = source.selfActive;
             map[source] = copy;
             if (source.transform is RectTransform srcRect)
             {
@@ -286,7 +312,9 @@ namespace UnityEngine
                         yield return f;
         }
 
-        /// <summary>Serialized lists and arrays start empty, never null, as the engine's serializer leaves them.</summary>
+        /// <summary>
+        /// Serialized lists and arrays start empty, never null, as the engine's serializer leaves them.
+        /// </summary>
         internal static void InitSerializedLists(Component c)
         {
             foreach (var f in SerializedFields(c.GetType()))

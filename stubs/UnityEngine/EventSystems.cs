@@ -51,7 +51,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left, Right }
 
         public Vector2 position;
         public InputButton button;
@@ -72,7 +72,9 @@ namespace UnityEngine.EventSystems
         internal abstract IEnumerable<RaycastResult> Raycast(Vector2 position);
     }
 
-    /// <summary>Hits the 2D colliders under a screen point, seen through this object's camera.</summary>
+    /// <summary>
+    /// Hits the 2D colliders under a screen point, seen through this object's camera.
+    /// </summary>
     [RequireComponent(typeof(Camera))]
     public class Physics2DRaycaster : BaseRaycaster
     {
@@ -93,17 +95,20 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
-        private BaseInput input_;
-        public BaseInput input => input_ ? input_ : input_ = GetComponent<BaseInput>() ?? gameObject.AddComponent<BaseInput>();
-        public abstract void Process();
+        private BaseInput baseInput;
+        public BaseInput input => baseInput ? baseInput : baseInput = GetComponent<BaseInput>() ?? gameObject.AddComponent<BaseInput>();
+        internal abstract void Process();
     }
 
-    /// <summary>Turns the mouse into pointer enter, exit, down, up and click events.</summary>
+    /// <summary>
+    /// Turns the mouse into pointer enter, exit, down, up and click events.
+    /// </summary>
     public class StandaloneInputModule : BaseInputModule
     {
-        private GameObject hovered, pressed;
+        private GameObject hovered;
+        private GameObject pressed;
 
-        public override void Process()
+        internal override void Process()
         {
             var eventSystem = GetComponent<EventSystem>();
             var data = new PointerEventData(eventSystem) { position = input.mousePosition };
@@ -152,7 +157,9 @@ namespace UnityEngine.EventSystems
             if (current == this) currentInputModule?.Process();
         }
 
-        /// <summary>Every hit under the point, topmost first: UI graphics by sorting order and depth, then colliders by distance.</summary>
+        /// <summary>
+        /// Every hit under the point, topmost first: UI graphics by sorting order and depth, then colliders by distance.
+        /// </summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();

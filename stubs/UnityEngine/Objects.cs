@@ -18,7 +18,17 @@ namespace UnityEngine
         public virtual string name
         {
             get => this is Component c ? c.gameObject.name : objectName;
-            set { if (this is Component c) c.gameObject.name = value; else objectName = value; }
+            set
+            {
+                if (this is Component c)
+                {
+                    c.gameObject.name = value;
+                }
+                else
+                {
+                    objectName = value;
+                }
+            }
         }
 
         public int GetInstanceID() => instanceId;
@@ -31,7 +41,9 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
         public override string ToString() => name;
 
-        /// <summary>Marks the object for destruction at the end of the current frame.</summary>
+        /// <summary>
+        /// Marks the object for destruction at the end of the current frame.
+        /// </summary>
         public static void Destroy(Object obj)
         {
             if (obj) Engine.pendingDestroy.Add(obj);
@@ -52,7 +64,9 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        /// <summary>Copies the whole hierarchy; references inside it point at the copies.</summary>
+        /// <summary>
+        /// Copies the whole hierarchy; references inside it point at the copies.
+        /// </summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var root = original as GameObject ?? (original as Component).gameObject;
@@ -69,10 +83,11 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf_ = true, isAsset, keepOnLoad, wasActive;
+        internal bool selfActive = true;
+        internal bool isAsset;
+        internal bool keepOnLoad;
+        internal bool wasActive;
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -85,18 +100,19 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public bool activeSelf => activeSelf_;
-        public bool activeInHierarchy => activeSelf_ && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
+        public bool activeSelf => selfActive;
+        public bool activeInHierarchy => selfActive && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            if (activeSelf_ == value) return;
-            activeSelf_ = value;
+            if (selfActive == value) return;
+            selfActive = value;
             foreach (var child in transform.GetComponentsInChildren<Transform>(true)) child.gameObject.UpdateActive(false);
         }
 
-        /// <summary>Sends Awake, OnEnable and OnDisable as the object enters or leaves the active hierarchy.</summary>
+        /// <summary>
+        /// Sends Awake, OnEnable and OnDisable as the object enters or leaves the active hierarchy.
+        /// </summary>
         internal void UpdateActive(bool recursive)
         {
             if (recursive)
@@ -117,7 +133,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var needed in req.Types)
+                foreach (var needed in req.types)
                     if (GetComponent(needed) == null) AddComponent(needed);
             if (type == typeof(RectTransform))
             {
@@ -134,9 +150,10 @@ namespace UnityEngine
         public T GetComponent<T>() => transform.GetComponent<T>();
         public Component GetComponent(Type type) => transform.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 
-        /// <summary>Finds an active object by name.</summary>
+        /// <summary>
+        /// Finds an active object by name.
+        /// </summary>
         public static GameObject Find(string name) =>
             Engine.objects.FirstOrDefault(go => go && !go.isAsset && go.activeInHierarchy && go.name == name);
     }
@@ -181,21 +198,23 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool enabled_ = true;
-        internal bool awoken, live, started;
+        private bool isEnabled = true;
+        internal bool awoken;
+        internal bool live;
+        internal bool started;
 
         public bool enabled
         {
-            get => enabled_;
+            get => isEnabled;
             set
             {
-                if (enabled_ == value) return;
-                enabled_ = value;
+                if (isEnabled == value) return;
+                isEnabled = value;
                 if (awoken && gameObject.activeInHierarchy && !gameObject.isAsset) SetLive(value);
             }
         }
 
-        public bool isActiveAndEnabled => enabled_ && !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
+        public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
 
         internal void EnsureAwake()
         {
@@ -204,7 +223,9 @@ namespace UnityEngine
             Engine.Send(this, "Awake");
         }
 
-        /// <summary>Awake on first activation, then OnEnable if it is enabled and its object still active.</summary>
+        /// <summary>
+        /// Awake on first activation, then OnEnable if it is enabled and its object still active.
+        /// </summary>
         internal void Wake()
         {
             EnsureAwake();
@@ -228,14 +249,14 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Transform parent_;
+        internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get => parent_; set => SetParent(value, true); }
-        public Transform root => parent_ == null ? this : parent_.root;
+        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform root => parentTransform == null ? this : parentTransform.root;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 localEulerAngles
@@ -244,35 +265,35 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value);
         }
 
-        public Quaternion rotation => parent_ == null ? localRotation : parent_.rotation * localRotation;
+        public Quaternion rotation => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 lossyScale => parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale);
+        internal Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 position
         {
-            get => parent_ == null ? localPosition : parent_.TransformPoint(localPosition);
-            set => localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value);
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             var local = localPosition + localRotation * Vector3.Scale(localScale, p);
-            return parent_ == null ? local : parent_.TransformPoint(local);
+            return parentTransform == null ? local : parentTransform.TransformPoint(local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
-            var local = Quaternion.Inverse(localRotation) * ((parent_ == null ? p : parent_.InverseTransformPoint(p)) - localPosition);
+            var local = Quaternion.Inverse(localRotation) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition);
             return new Vector3(local.x / localScale.x, local.y / localScale.y, local.z / localScale.z);
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
-            if (parent_ == newParent) return;
+            if (parentTransform == newParent) return;
             var world = position;
-            var old = parent_;
+            var old = parentTransform;
             old?.children.Remove(this);
-            parent_ = newParent;
+            parentTransform = newParent;
             newParent?.children.Add(this);
             if (worldPositionStays) position = world;
             if (old) Engine.SendToObject(old, "OnTransformChildrenChanged");
@@ -282,18 +303,25 @@ namespace UnityEngine
 
         public void SetAsLastSibling()
         {
-            if (parent_ == null) return;
-            parent_.children.Remove(this);
-            parent_.children.Add(this);
+            if (parentTransform == null) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Add(this);
         }
 
         internal RectTransform BecomeRect()
         {
-            var rt = new RectTransform { localPosition = localPosition, localRotation = localRotation, localScale = localScale, parent_ = parent_ };
+            var rt = new RectTransform
+            {
+                localPosition = localPosition, localRotation = localRotation, localScale = localScale, parentTransform = parentTransform
+            };
             rt.Attach(gameObject);
-            parent_?.children.Insert(parent_.children.IndexOf(this), rt);
-            parent_?.children.Remove(this);
-            foreach (var child in children) { child.parent_ = rt; rt.children.Add(child); }
+            parentTransform?.children.Insert(parentTransform.children.IndexOf(this), rt);
+            parentTransform?.children.Remove(this);
+            foreach (var child in children)
+            {
+                child.parentTransform = rt;
+                rt.children.Add(child);
+            }
             return rt;
         }
     }
@@ -306,34 +334,42 @@ namespace UnityEngine
     {
         public enum Axis { Horizontal, Vertical }
 
-        private Vector2 anchorMin_ = new Vector2(0.5f, 0.5f), anchorMax_ = new Vector2(0.5f, 0.5f), sizeDelta_ = new Vector2(100, 100);
-        private Vector2 pivot_ = new Vector2(0.5f, 0.5f);
+        private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
+        private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
+        private Vector2 sizeDeltaValue = new Vector2(100, 100);
+        private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 
-        private Vector2 ParentSize => (parent_ as RectTransform)?.rect.size ?? Vector2.zero;
-        private Vector2 ParentMin => (parent_ as RectTransform)?.rect.position ?? Vector2.zero;
-        private Vector2 AnchorPoint => ParentMin + Vec.Mul(ParentSize, anchorMin_ + Vec.Mul(anchorMax_ - anchorMin_, pivot_));
+        private Vector2 ParentSize => (parentTransform as RectTransform)?.rect.size ?? Vector2.zero;
+        private Vector2 ParentMin => (parentTransform as RectTransform)?.rect.position ?? Vector2.zero;
+        private Vector2 AnchorPoint => ParentMin + Vec.Mul(ParentSize, anchorMinValue + Vec.Mul(anchorMaxValue - anchorMinValue, pivotValue));
 
         public Rect rect
         {
             get
             {
-                var size = sizeDelta_ + Vec.Mul(anchorMax_ - anchorMin_, ParentSize);
-                return new Rect(-pivot_.x * size.x, -pivot_.y * size.y, size.x, size.y);
+                var size = sizeDeltaValue + Vec.Mul(anchorMaxValue - anchorMinValue, ParentSize);
+                return new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
             }
         }
 
         public Vector2 anchoredPosition
         {
             get => (Vector2)localPosition - AnchorPoint;
-            set { var p = AnchorPoint + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
+            set
+            {
+                var p = AnchorPoint + value;
+                localPosition = new Vector3(p.x, p.y, localPosition.z);
+            }
         }
 
-        public Vector2 anchorMin { get => anchorMin_; set => Change(() => anchorMin_ = value); }
-        public Vector2 anchorMax { get => anchorMax_; set => Change(() => anchorMax_ = value); }
-        public Vector2 sizeDelta { get => sizeDelta_; set => Change(() => sizeDelta_ = value); }
-        public Vector2 pivot { get => pivot_; set => Change(() => pivot_ = value); }
+        public Vector2 anchorMin { get => anchorMinValue; set => Change(() => anchorMinValue = value); }
+        public Vector2 anchorMax { get => anchorMaxValue; set => Change(() => anchorMaxValue = value); }
+        public Vector2 sizeDelta { get => sizeDeltaValue; set => Change(() => sizeDeltaValue = value); }
+        public Vector2 pivot { get => pivotValue; set => Change(() => pivotValue = value); }
 
-        /// <summary>Keeps the anchored position and tells the components when the size changes.</summary>
+        /// <summary>
+        /// Keeps the anchored position and tells the components when the size changes.
+        /// </summary>
         private void Change(Action set)
         {
             var anchored = anchoredPosition;
@@ -345,8 +381,8 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            var delta = sizeDelta_;
-            delta[(int)axis] = size - ParentSize[(int)axis] * (anchorMax_ - anchorMin_)[(int)axis];
+            var delta = sizeDeltaValue;
+            delta[(int)axis] = size - ParentSize[(int)axis] * (anchorMaxValue - anchorMinValue)[(int)axis];
             sizeDelta = delta;
         }
 
@@ -368,9 +404,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type[] Types;
-        public RequireComponent(Type requiredComponent) { Types = new[] { requiredComponent }; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { Types = new[] { requiredComponent, requiredComponent2 }; }
+        internal readonly Type[] types;
+        public RequireComponent(Type requiredComponent) => types = new[] { requiredComponent };
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) => types = new[] { requiredComponent, requiredComponent2 };
     }
 
     [AttributeUsage(AttributeTargets.Field)]

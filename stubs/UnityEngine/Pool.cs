@@ -8,7 +8,9 @@ namespace UnityEngine.Pool
     {
         private readonly Stack<T> inactive = new Stack<T>();
         private readonly Func<T> createFunc;
-        private readonly Action<T> actionOnGet, actionOnRelease, actionOnDestroy;
+        private readonly Action<T> actionOnGet;
+        private readonly Action<T> actionOnRelease;
+        private readonly Action<T> actionOnDestroy;
         private readonly bool collectionCheck;
         private readonly int maxSize;
 
@@ -32,8 +34,11 @@ namespace UnityEngine.Pool
 
         public void Release(T element)
         {
-            // With the collection check on, an item already in the pool is not released twice.
-            if (collectionCheck && inactive.Contains(element)) return;
+            // With the collection check on, releasing an item already in the pool is an error.
+            if (collectionCheck && inactive.Contains(element))
+            {
+                throw new InvalidOperationException("Trying to release an object that has already been released to the pool.");
+            }
             actionOnRelease?.Invoke(element);
             if (inactive.Count < maxSize) inactive.Push(element);
             else actionOnDestroy?.Invoke(element);

@@ -31,24 +31,33 @@ namespace TMPro
 
     public class TMP_Text : Graphic
     {
-        [SerializeField] private string m_text = "";
-        public float characterWidth = 10, lineHeight = 20;
+        [SerializeField] private string textValue = "";
+        private float characterWidth = 10;
+        private float lineHeight = 20;
 
         public TMP_TextInfo textInfo { get; } = new TMP_TextInfo();
 
-        /// <summary>The vertices last sent for display by UpdateVertexData.</summary>
+        /// <summary>
+        /// The vertices last sent for display by UpdateVertexData.
+        /// </summary>
         public Vector3[] displayedVertices { get; private set; } = new Vector3[0];
 
         public string text
         {
-            get => m_text;
-            set { m_text = value ?? ""; SetVerticesDirty(); }
+            get => textValue;
+            set
+            {
+                textValue = value ?? "";
+                SetVerticesDirty();
+            }
         }
 
-        /// <summary>Lays the text out again: one line per line of text, one quad of four vertices per character.</summary>
+        /// <summary>
+        /// Lays the text out again: one line per line of text, one quad of four vertices per character.
+        /// </summary>
         public void ForceMeshUpdate()
         {
-            var lines = m_text.Split('\n');
+            var lines = textValue.Split('\n');
             var chars = new List<TMP_CharacterInfo>();
             var verts = new List<Vector3>();
             textInfo.lineInfo = new TMP_LineInfo[lines.Length];
@@ -58,7 +67,8 @@ namespace TMPro
                 for (int i = 0; i < lines[line].Length; i++)
                 {
                     chars.Add(new TMP_CharacterInfo { vertexIndex = verts.Count });
-                    float x = i * characterWidth, y = -line * lineHeight;
+                    float x = i * characterWidth;
+                    float y = -line * lineHeight;
                     verts.Add(new Vector3(x, y - lineHeight));
                     verts.Add(new Vector3(x, y));
                     verts.Add(new Vector3(x + characterWidth, y));

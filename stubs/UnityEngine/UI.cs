@@ -13,7 +13,9 @@ namespace UnityEngine.UI
         void Rebuild();
     }
 
-    /// <summary>Layouts marked for rebuild wait in m_LayoutRebuildQueue until the end of the frame.</summary>
+    /// <summary>
+    /// Layouts marked for rebuild wait in m_LayoutRebuildQueue until the end of the frame.
+    /// </summary>
     public class CanvasUpdateRegistry
     {
         public static CanvasUpdateRegistry instance { get; } = new CanvasUpdateRegistry();
@@ -36,10 +38,16 @@ namespace UnityEngine.UI
         {
             var layouts = m_LayoutRebuildQueue.ToList();
             m_LayoutRebuildQueue.Clear();
-            foreach (var element in layouts) if (element.transform) element.Rebuild();
+            foreach (var element in layouts)
+            {
+                if (element.transform) element.Rebuild();
+            }
             var graphics = graphicRebuildQueue.ToList();
             graphicRebuildQueue.Clear();
-            foreach (var graphic in graphics) if (graphic) graphic.Rebuild();
+            foreach (var graphic in graphics)
+            {
+                if (graphic) graphic.Rebuild();
+            }
         }
     }
 
@@ -65,25 +73,27 @@ namespace UnityEngine.UI
     {
         public List<Vector3> vertices = new List<Vector3>();
         public List<Color> colors = new List<Color>();
-        public List<int> triangles = new List<int>();
     }
 
     public class VertexHelper
     {
         private readonly List<UIVertex> verts = new List<UIVertex>();
-        private readonly List<int> indices = new List<int>();
 
         public int currentVertCount => verts.Count;
-        public void Clear() { verts.Clear(); indices.Clear(); }
+        public void Clear() => verts.Clear();
         public void AddVert(UIVertex v) => verts.Add(v);
-        public void AddTriangle(int a, int b, int c) => indices.AddRange(new[] { a, b, c });
+
+        /// <summary>
+        /// Nothing is drawn, so the triangles are not kept.
+        /// </summary>
+        public void AddTriangle(int a, int b, int c) { }
+
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = verts[i];
 
-        public void FillMesh(Mesh mesh)
+        internal void FillMesh(Mesh mesh)
         {
             mesh.vertices = verts.Select(v => v.position).ToList();
             mesh.colors = verts.Select(v => v.color).ToList();
-            mesh.triangles = indices.ToList();
         }
     }
 
@@ -92,20 +102,29 @@ namespace UnityEngine.UI
         void ModifyMesh(VertexHelper verts);
     }
 
-    /// <summary>Draws its rect as one quad; mesh modifiers on the object change it when it is rebuilt.</summary>
+    /// <summary>
+    /// Draws its rect as one quad; mesh modifiers on the object change it when it is rebuilt.
+    /// </summary>
     public class Graphic : UIBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private Color graphicColor = Color.white;
         public bool raycastTarget = true;
         public Material material = new Material();
 
-        /// <summary>The mesh built at the last rebuild.</summary>
+        /// <summary>
+        /// The mesh built at the last rebuild.
+        /// </summary>
         public Mesh mesh { get; } = new Mesh();
 
         public virtual Color color
         {
-            get => m_Color;
-            set { if (m_Color != value) { m_Color = value; SetVerticesDirty(); } }
+            get => graphicColor;
+            set
+            {
+                if (graphicColor == value) return;
+                graphicColor = value;
+                SetVerticesDirty();
+            }
         }
 
         public RectTransform rectTransform => transform as RectTransform;
@@ -158,38 +177,65 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction { LeftToRight, RightToLeft }
 
         public RectTransform fillRect;
-        [SerializeField] private float m_MinValue, m_MaxValue = 1, m_Value;
+        [SerializeField] private float minimum;
+        [SerializeField] private float maximum = 1;
+        [SerializeField] private float current;
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue); } }
-        public virtual float value { get => m_Value; set => m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
+        public float minValue
+        {
+            get => minimum;
+            set
+            {
+                minimum = value;
+                current = Mathf.Clamp(current, minimum, maximum);
+            }
+        }
+
+        public float maxValue
+        {
+            get => maximum;
+            set
+            {
+                maximum = value;
+                current = Mathf.Clamp(current, minimum, maximum);
+            }
+        }
+
+        public virtual float value
+        {
+            get => current;
+            set => current = Mathf.Clamp(value, minimum, maximum);
+        }
     }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
+        public enum ScreenMatchMode { MatchWidthOrHeight, Expand }
 
         public ScaleMode uiScaleMode;
         public ScreenMatchMode screenMatchMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
 
-        /// <summary>Expand keeps the whole reference resolution on screen; the other modes are plain here.</summary>
+        /// <summary>
+        /// Expand keeps the whole reference resolution on screen; the other modes are plain here.
+        /// </summary>
         internal float ScaleFactor => uiScaleMode != ScaleMode.ScaleWithScreenSize ? 1
-            : screenMatchMode == ScreenMatchMode.Shrink ? Mathf.Max(Screen.width / referenceResolution.x, Screen.height / referenceResolution.y)
             : Mathf.Min(Screen.width / referenceResolution.x, Screen.height / referenceResolution.y);
 
         protected override void OnEnable() => GetComponent<Canvas>()?.Fit();
         protected virtual void Update() => GetComponent<Canvas>()?.Fit();
     }
 
-    /// <summary>Finds the raycast-target graphics of its canvas under a screen point.</summary>
+    /// <summary>
+    /// Finds the raycast-target graphics of its canvas under a screen point.
+    /// </summary>
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
+        public enum BlockingObjects { None }
 
         public bool ignoreReversedGraphics = true;
         public BlockingObjects blockingObjects;
@@ -223,15 +269,15 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-        private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
-        protected List<RectTransform> rectChildren => m_RectChildren;
+        private readonly List<RectTransform> rectChildList = new List<RectTransform>();
+        protected List<RectTransform> rectChildren => rectChildList;
         protected RectTransform rectTransform => transform as RectTransform;
 
         public virtual void CalculateLayoutInputHorizontal()
         {
-            m_RectChildren.Clear();
+            rectChildList.Clear();
             foreach (Transform child in transform)
-                if (child is RectTransform rt && child.gameObject.activeInHierarchy) m_RectChildren.Add(rt);
+                if (child is RectTransform rt && child.gameObject.activeInHierarchy) rectChildList.Add(rt);
         }
 
         public abstract void CalculateLayoutInputVertical();
@@ -244,7 +290,9 @@ namespace UnityEngine.UI
             if (rectTransform) LayoutRebuilder.MarkLayoutForRebuild(rectTransform);
         }
 
-        /// <summary>Places the child from the top-left corner along one axis (0 horizontal, 1 vertical).</summary>
+        /// <summary>
+        /// Places the child from the top-left corner along one axis (0 horizontal, 1 vertical).
+        /// </summary>
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
         {
             rect.anchorMin = Vector2.up;
@@ -260,11 +308,11 @@ namespace UnityEngine.UI
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos) => SetChildAlongAxis(rect, axis, pos, rect.rect.size[axis]);
     }
 
-    /// <summary>Stacks its children from the top, each keeping its height, spacing apart.</summary>
+    /// <summary>
+    /// Stacks its children from the top, each keeping its height.
+    /// </summary>
     public class VerticalLayoutGroup : LayoutGroup
     {
-        public float spacing;
-
         public override void CalculateLayoutInputVertical() { }
 
         public override void SetLayoutHorizontal()
@@ -278,7 +326,7 @@ namespace UnityEngine.UI
             foreach (var child in rectChildren)
             {
                 SetChildAlongAxis(child, 1, y);
-                y += child.rect.height + spacing;
+                y += child.rect.height;
             }
         }
     }

@@ -241,6 +241,10 @@ namespace Game.Tests
             Frame();
             Assert.Equal(new Vector2(250, 60), children[0].anchoredPosition);
             Assert.Equal(new Vector2(120, 170), children[4].anchoredPosition);
+            Object.Destroy(children[0].gameObject);
+            Frame();
+            Frame();
+            Assert.Equal(new Vector2(250, 60), children[1].anchoredPosition);
         }
 
         [Fact]
