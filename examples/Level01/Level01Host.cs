@@ -24,7 +24,9 @@ namespace Examples.Level01
         private Dictionary<GameObject, bool> shown = new Dictionary<GameObject, bool>();
         private Dictionary<TMP_Text, string> texts = new Dictionary<TMP_Text, string>();
 
-        /// <summary>Starts the game afresh: the boot scene loads, GameStart wakes and loads "Level01".</summary>
+        /// <summary>
+        /// Starts the game afresh: the boot scene loads, GameStart wakes and loads "Level01".
+        /// </summary>
         public Level01Host()
         {
             EngineHost.Reset();
@@ -41,7 +43,9 @@ namespace Examples.Level01
 
         public void Wait(float seconds) => Frames((int)Math.Round(seconds / FrameTime));
 
-        /// <summary>A press and a release over a screen point, a frame each.</summary>
+        /// <summary>
+        /// A press and a release over a screen point, a frame each.
+        /// </summary>
         public void Click(Vector2 screenPoint)
         {
             EngineHost.SetMouse(screenPoint, true);
@@ -50,7 +54,9 @@ namespace Examples.Level01
             Frames(1);
         }
 
-        /// <summary>Clicks the middle of a shown object; false when none by that name is shown.</summary>
+        /// <summary>
+        /// Clicks the middle of a shown object; false when none by that name is shown.
+        /// </summary>
         public bool Click(string name)
         {
             var target = GameObject.Find(name);
@@ -60,7 +66,9 @@ namespace Examples.Level01
             return true;
         }
 
-        /// <summary>The flow state: AllLevelClearState, or the level's current step.</summary>
+        /// <summary>
+        /// The flow state: AllLevelClearState, or the level's current step.
+        /// </summary>
         public string FlowState()
         {
             var machine = GameMgr.Instance.StateMachine;
@@ -71,7 +79,9 @@ namespace Examples.Level01
             return step == null ? state?.GetType().Name ?? "none" : $"step {level.CurStepIndex} {step.GetType().Name}";
         }
 
-        /// <summary>Objects shown or hidden and texts changed since the last call.</summary>
+        /// <summary>
+        /// Objects shown or hidden and texts changed since the last call.
+        /// </summary>
         public List<string> Changes()
         {
             var nowShown = UnityEngine.Object.FindObjectsOfType<Transform>(true).ToDictionary(t => t.gameObject, t => t.gameObject.activeInHierarchy);
@@ -88,7 +98,9 @@ namespace Examples.Level01
             return changes;
         }
 
-        /// <summary>Runs one command: click NAME, click X Y or wait SECONDS. Returns what it printed.</summary>
+        /// <summary>
+        /// Runs one command: click NAME, click X Y or wait SECONDS. Returns what it printed.
+        /// </summary>
         public string Execute(string line)
         {
             var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -7,7 +7,9 @@ using UnityEngine.UI;
 
 namespace Examples.UIFramework
 {
-    /// <summary>A panel as a caller of the library writes one: a SubUI and a button.</summary>
+    /// <summary>
+    /// A panel as a caller of the library writes one: a SubUI and a button.
+    /// </summary>
     public class SamplePanel : UIPanel
     {
         public Image Button;
@@ -15,7 +17,9 @@ namespace Examples.UIFramework
 
     public class SampleSubUI : SubUI
     {
-        /// <summary>Looks a sibling SubUI up through the parent panel.</summary>
+        /// <summary>
+        /// Looks a sibling SubUI up through the parent panel.
+        /// </summary>
         public T FindSibling<T>() where T : SubUI => GetSubUI(out T sibling) ? sibling : null;
     }
 
@@ -35,7 +39,9 @@ namespace Examples.UIFramework
             return go;
         }
 
-        /// <summary>Sets a serialized field, as the editor's inspector does.</summary>
+        /// <summary>
+        /// Sets a serialized field, as the editor's inspector does.
+        /// </summary>
         public static void SetSerialized(object target, string field, object value)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
@@ -50,7 +56,9 @@ namespace Examples.UIFramework
             rect.anchoredPosition = Vector2.zero;
         }
 
-        /// <summary>"UIRoot": the canvas, the global mask canvas and a UI camera.</summary>
+        /// <summary>
+        /// "UIRoot": the canvas, the global mask canvas and a UI camera.
+        /// </summary>
         public static void RegisterUIRoot()
         {
             var root = new GameObject("UIRoot");
@@ -73,7 +81,9 @@ namespace Examples.UIFramework
             EngineHost.RegisterAsset("UIRoot", root);
         }
 
-        /// <summary>"UIPanel/Examples.UIFramework.SamplePanel": a full-screen panel with a SubUI and a 200 x 80 button in its middle.</summary>
+        /// <summary>
+        /// "UIPanel/Examples.UIFramework.SamplePanel": a full-screen panel with a SubUI and a 200 x 80 button in its middle.
+        /// </summary>
         public static void RegisterSamplePanel(bool needGlobalMask)
         {
             var go = new GameObject(typeof(SamplePanel).FullName) { layer = UILayer };

@@ -8,7 +8,7 @@ namespace UnityEngine.Rendering
     public class VolumeParameter<T>
     {
         public T value;
-        public VolumeParameter(T value) { this.value = value; }
+        public VolumeParameter(T value) => this.value = value;
     }
 
     public class ClampedFloatParameter : VolumeParameter<float>

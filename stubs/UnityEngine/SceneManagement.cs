@@ -20,10 +20,14 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        /// <summary>The scene loads at the start of the next frame.</summary>
+        /// <summary>
+        /// The scene loads at the start of the next frame.
+        /// </summary>
         public static void LoadSceneAsync(string sceneName) => pending = sceneName;
 
-        /// <summary>Single mode: every object not kept by DontDestroyOnLoad goes, then the scene is built.</summary>
+        /// <summary>
+        /// Single mode: every object not kept by DontDestroyOnLoad goes, then the scene is built.
+        /// </summary>
         internal static void LoadPending()
         {
             if (pending == null) return;

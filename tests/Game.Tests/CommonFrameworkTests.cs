@@ -68,7 +68,13 @@ namespace Game.Tests
         {
             private readonly string name;
             private readonly List<string> log;
-            public LoggingState(string name, List<string> log) { this.name = name; this.log = log; }
+
+            public LoggingState(string name, List<string> log)
+            {
+                this.name = name;
+                this.log = log;
+            }
+
             public void OnStateEnter() => log.Add(name + " enter");
             public void OnStateExit() => log.Add(name + " exit");
             public void OnStateUpdate() => log.Add(name + " update");

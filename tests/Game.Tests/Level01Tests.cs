@@ -10,7 +10,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Level01 played from GameStart in the example's own scene, as a user plays it.</summary>
+    /// <summary>
+    /// Level01 played from GameStart in the example's own scene, as a user plays it.
+    /// </summary>
     public class Level01Tests
     {
         private static readonly string[] ToStep03 = { "wait 2.2" };

@@ -14,7 +14,9 @@ namespace Game.Tests
 
     public class MissingPanel : UIPanel { }
 
-    /// <summary>The UI framework under UIManager, with the example's UIRoot and sample panel prefabs.</summary>
+    /// <summary>
+    /// The UI framework under UIManager, with the example's UIRoot and sample panel prefabs.
+    /// </summary>
     public class UIFrameworkTests
     {
         private readonly UIManager manager;
@@ -216,7 +218,13 @@ namespace Game.Tests
         [Fact]
         public void U6_ColorProfileMultipliesTheOriginalColourWithoutCompounding()
         {
-            var profile = Profiled<ColorProfile>(p => { p.Normal = Color.white; p.Hover = new Color(1, 1, 1, 0.5f); p.Pressed = Color.red; p.NoInterable = Color.black; });
+            var profile = Profiled<ColorProfile>(p =>
+            {
+                p.Normal = Color.white;
+                p.Hover = new Color(1, 1, 1, 0.5f);
+                p.Pressed = Color.red;
+                p.NoInterable = Color.black;
+            });
             var graphic = profile.TargetGraphic;
             Send(profile, ExecuteEvents.pointerEnterHandler);
             Send(profile, ExecuteEvents.pointerExitHandler);
@@ -256,12 +264,20 @@ namespace Game.Tests
             Assert.False(animator.GetBool(AnimationProfile.NormalBool));
             Assert.True(animator.GetBool(AnimationProfile.HoverBool));
 
-            var start = Profiled<StartBtnSpriteProfile>(p => { p.TargetImage = (Image)p.TargetGraphic; p.Hover = normal; });
+            var start = Profiled<StartBtnSpriteProfile>(p =>
+            {
+                p.TargetImage = (Image)p.TargetGraphic;
+                p.Hover = normal;
+            });
             Send(start, ExecuteEvents.pointerEnterHandler);
             Assert.Same(normal, start.TargetImage.sprite);
             Assert.Equal(1, start.GetComponent<Image>().material.GetInt("_Boolean"));
 
-            var manual = Profiled<ColorProfile>(p => { p.NoAutoControl = true; p.Hover = Color.black; });
+            var manual = Profiled<ColorProfile>(p =>
+            {
+                p.NoAutoControl = true;
+                p.Hover = Color.black;
+            });
             Send(manual, ExecuteEvents.pointerEnterHandler);
             Assert.Equal(new Color(1, 1, 1, 0.8f), manual.TargetGraphic.color);
         }

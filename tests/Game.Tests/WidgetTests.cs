@@ -9,7 +9,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The widgets, each a component on an object, run through frames.</summary>
+    /// <summary>
+    /// The widgets, each a component on an object, run through frames.
+    /// </summary>
     public class WidgetTests
     {
         private readonly UIManager manager;
@@ -25,7 +27,9 @@ namespace Game.Tests
 
         private static void Frame() => EngineHost.RunFrame(1 / 60f);
 
-        /// <summary>An inactive UI object under the canvas; activate it once its fields are set.</summary>
+        /// <summary>
+        /// An inactive UI object under the canvas; activate it once its fields are set.
+        /// </summary>
         private GameObject Widget(string name, params System.Type[] components)
         {
             var go = SampleAssets.Child(name, manager.Canvas.transform, typeof(RectTransform));
