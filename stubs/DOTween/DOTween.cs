@@ -183,7 +183,9 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InBack: return t * t * ((Back + 1) * t - Back);
-                case Ease.OutBack: return (t - 1) * (t - 1) * ((Back + 1) * (t - 1) + Back) + 1;
+                case Ease.OutBack:
+                    t -= 1;
+                    return t * t * ((Back + 1) * t + Back) + 1;
                 default: return -t * (t - 2);
             }
         }
@@ -291,7 +293,11 @@ namespace DG.Tweening
                 duration, Lerp, target);
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            DOTween.Create(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a),
-                _ => endValue, duration, (a, b, f) => a + (b - a) * f, target);
+            DOTween.Create(() => target.color.a, a =>
+            {
+                var c = target.color;
+                c.a = a;
+                target.color = c;
+            }, _ => endValue, duration, (a, b, f) => a + (b - a) * f, target);
     }
 }
