@@ -14,6 +14,7 @@ namespace TMPro
     public struct TMP_CharacterInfo
     {
         public int materialReferenceIndex, vertexIndex;
+        public bool isVisible;
     }
 
     public struct TMP_MeshInfo
@@ -53,7 +54,9 @@ namespace TMPro
         }
 
         /// <summary>
-        /// Lays the text out again: one line per line of text, one quad of four vertices per character.
+        /// Lays the text out again: one line per line of text, one quad of four vertices per visible
+        /// character. A white-space character takes its place in the line but has no quad, and its
+        /// vertexIndex is where the next quad begins.
         /// </summary>
         public void ForceMeshUpdate()
         {
@@ -66,7 +69,12 @@ namespace TMPro
                 textInfo.lineInfo[line].firstCharacterIndex = chars.Count;
                 for (int i = 0; i < lines[line].Length; i++)
                 {
-                    chars.Add(new TMP_CharacterInfo { vertexIndex = verts.Count });
+                    bool visible = !char.IsWhiteSpace(lines[line][i]);
+                    chars.Add(new TMP_CharacterInfo { vertexIndex = verts.Count, isVisible = visible });
+                    if (!visible)
+                    {
+                        continue;
+                    }
                     float x = i * characterWidth;
                     float y = -line * lineHeight;
                     verts.Add(new Vector3(x, y - lineHeight));

@@ -50,6 +50,10 @@ namespace Game.Tests
             // The generic trigger reads the same list.
             EventCenter.TriggerEvent(payload);
             Assert.Equal(4, seen.Count);
+            // The same holds for a value type, whose payload arrives boxed.
+            EventCenter.StartListenToEvent(byType, typeof(int));
+            EventCenter.TriggerEvent(5);
+            Assert.Equal(5, seen.Last());
             EventCenter.ClearEvents();
         }
 

@@ -204,8 +204,11 @@ namespace Game.Tests
             host.Wait(0.2f);
             Assert.True(Shown("CabinetOpen") && Shown("Banner"));
             host.Execute("click Banner");
+            host.Wait(0.1f);
+            host.Execute("click Banner");
             host.Wait(1f);
             Assert.Equal(ItemType.Banner, Slot(4).ItemType);
+            Assert.Single(Object.FindObjectsOfType<InventoryItem>(true), slot => slot.ItemType == ItemType.Banner);
             Assert.Equal("step 12 Step13", host.FlowState());
         }
 

@@ -67,8 +67,14 @@ namespace Game.Tests
             Frame();
             Assert.False(panel);
             Assert.False(manager.GetPanel(out SamplePanel _));
-            Assert.NotSame(panel, manager.OpenPanel<SamplePanel>());
+            var reopened = manager.OpenPanel<SamplePanel>();
+            Assert.NotSame(panel, reopened);
             Assert.Equal(new[] { "opened SamplePanel", "closed SamplePanel", "opened SamplePanel" }, events);
+            // A panel destroyed without being closed is replaced by a new, opened one.
+            UnityEngine.Object.Destroy(reopened.gameObject);
+            Frame();
+            Assert.Equal(UIState.Opened, manager.OpenPanel<SamplePanel>().GetCurrentUIState());
+            Assert.True(manager.GetPanel(out SamplePanel _));
         }
 
         [Fact]

@@ -210,7 +210,7 @@ namespace Game.Tests
         {
             var go = Widget("Text", typeof(CustomTMPText));
             var text = go.GetComponent<CustomTMPText>();
-            text.text = "ab\ncd\nef";
+            text.text = "ab\nc d\nef";
             text.LineOffset = new Vector3(5, 0, 0);
             go.SetActive(true);
             Frame();
@@ -221,6 +221,8 @@ namespace Game.Tests
             var c = info.lineInfo[1].firstCharacterIndex;
             Assert.Equal(10, text.displayedVertices[info.characterInfo[e].vertexIndex].x);
             Assert.Equal(5, text.displayedVertices[info.characterInfo[c].vertexIndex].x);
+            // The space has no quad, so d after it is shifted once, like c.
+            Assert.Equal(25, text.displayedVertices[info.characterInfo[c + 2].vertexIndex].x);
             Assert.Equal(0, text.displayedVertices[info.characterInfo[0].vertexIndex].x);
         }
 

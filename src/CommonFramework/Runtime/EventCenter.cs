@@ -84,10 +84,15 @@ namespace CommonFramework.Runtime
         public static void TriggerEvent<T>(T args)
         {
             // ToArray snapshots the listeners, so a callback may subscribe or unsubscribe during
-            // dispatch. The change takes effect from the next trigger.
+            // dispatch. The change takes effect from the next trigger. An Action<object> added by
+            // the non-generic overload is not an Action<T> when T is a value type, so it gets
+            // args boxed.
             if (eventList.TryGetValue(typeof(T), out var value))
                 foreach (var _value in value.ToArray())
-                    (_value as Action<T>).Invoke(args);
+                    if (_value is Action<T> action)
+                        action.Invoke(args);
+                    else
+                        ((Action<object>)_value).Invoke(args);
         }
         [Obfuscation(Exclude = true, Feature = "renaming")]
         public static void TriggerEvent(object args, Type type)

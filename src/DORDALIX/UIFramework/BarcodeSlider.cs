@@ -197,7 +197,7 @@ namespace DORDALIX.UIFramework
             stepValue = (normalizedMaxValue - minValue) / normalizedMaxItemCapacity;
 
             //计算Item数量
-            itemCount = Mathf.CeilToInt(value / stepValue);
+            itemCount = Mathf.CeilToInt((value - minValue) / stepValue);
 
             // Up to the normalised capacity the item width stays fixed; beyond it both spacing and
             // width shrink so everything still fits the parent width.

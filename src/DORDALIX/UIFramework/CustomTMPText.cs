@@ -27,10 +27,14 @@ namespace DORDALIX.UIFramework
                 int lastCharacterIndex = textInfo.lineInfo[i].lastCharacterIndex;
                 Vector3 offset = i * LineOffset;//计算每行偏移量
                 // Each visible character is a quad of four vertices starting at vertexIndex, hence
-                // the four identical shifts.
+                // the four identical shifts. An invisible one has no quad of its own to shift.
                 for (int j = firstCharacterIndex; j <= lastCharacterIndex; j++)
                 {
                     TMP_CharacterInfo charInfo = textInfo.characterInfo[j];//获取文字信息
+                    if (!charInfo.isVisible)
+                    {
+                        continue;
+                    }
                     TMP_MeshInfo meshInfo = textInfo.meshInfo[charInfo.materialReferenceIndex];//获取网格信息
                     int vertexIndex = charInfo.vertexIndex;//获取文字在已显示的顶点索引
                     meshInfo.vertices[vertexIndex + 0] += offset;//顶点坐标增加偏移

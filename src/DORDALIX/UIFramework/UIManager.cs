@@ -107,6 +107,9 @@
                   subUI.OnUIClosed += OnUIClosed;
               }
 
+              // GetPanel found no live panel, so an entry still under this type belongs to a
+              // destroyed one. It is dropped, and the new panel is registered and opened.
+              panelDict.Remove(typeof(T));
               // The panel is opened only when it is newly registered under its type.
               if (panelDict.TryAdd(typeof(T), panel))
               {

@@ -159,13 +159,14 @@ namespace GamePlay.Managers
         }
 
         /// <summary>
-        /// Completing a step advances the level; the last step raises level end, or last-level end
-        /// for the final level, and the index stays on that step.
+        /// Completing a step advances the level; the last step is ended like the others, then
+        /// raises level end, or last-level end for the final level.
         /// </summary>
         private void OnLevelStepComplete(int stepIndex)
         {
             if (stepIndex == CurLevelConfig.Steps.Count - 1)
             {
+                DoNextStep();
                 if (CurLevelId == levelConfigs.Count - 1)
                 {
                     OnLastLevelEnd?.Invoke();

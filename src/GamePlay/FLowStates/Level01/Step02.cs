@@ -64,7 +64,7 @@ namespace GamePlay.FLowStates.Level01
              // wait for it. It stops only when the view is destroyed.
              seqArm.Append(armTween)
                  .AppendInterval(0.5f)
-                 .SetLoops(-1, LoopType.Yoyo);
+                 .SetLoops(-1, LoopType.Restart);
              
              seqAll.AppendCallback(() =>
              {

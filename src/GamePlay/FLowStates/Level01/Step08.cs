@@ -9,6 +9,7 @@ namespace GamePlay.FLowStates.Level01
     public class Step08 : StepBase
     {
         Level01View view;
+        private bool hasClicked = false;
 
         protected override void OnBegin()
         {
@@ -25,11 +26,11 @@ namespace GamePlay.FLowStates.Level01
             {
                 return;
             }
-            // With no hasClicked guard, each tap on the arm during the 0.5-second move starts
-            // another move, which can complete the step more than once.
+            // hasClicked keeps a tap on the arm during the 0.5-second move from starting another
+            // move, which would complete the step again.
             var inputButnUp = Input.GetMouseButtonUp(0);
 
-            if (inputButnUp)
+            if (!hasClicked && inputButnUp)
             {
                 var hit = Physics2D.Raycast(view.MainCamera.ScreenToWorldPoint(Input.mousePosition),
                     view.MainCamera.transform.forward);
@@ -38,6 +39,7 @@ namespace GamePlay.FLowStates.Level01
                 {
                     if (hit.transform.gameObject == view.RobotArm)
                     {
+                        hasClicked = true;
                         // Drawn on top of everything while it flies.
                         view.RobotArm.GetComponent<SpriteRenderer>().sortingOrder = 999;
                         view.RobotArm.transform.DOMove(view.DieRobot.transform.position, 0.5f)

@@ -10,6 +10,7 @@ namespace GamePlay.FLowStates.Level01
     public class Step09 : StepBase
     {
         Level01View view;
+        private bool hasClicked = false;
 
         protected override void OnBegin()
         {
@@ -35,7 +36,7 @@ namespace GamePlay.FLowStates.Level01
             // the bubble fades.
             seqArm.Append(armTween)
                 .AppendInterval(0.5f)
-                .SetLoops(-1, LoopType.Yoyo);
+                .SetLoops(-1, LoopType.Restart);
         }
 
         protected override void OnEnd()
@@ -50,17 +51,18 @@ namespace GamePlay.FLowStates.Level01
             }
             var inputButnUp = Input.GetMouseButtonUp(0);
 
-            if (inputButnUp)
+            if (!hasClicked && inputButnUp)
             {
                 var hit = Physics2D.Raycast(view.MainCamera.ScreenToWorldPoint(Input.mousePosition),
                     view.MainCamera.transform.forward);
 
                 if (hit.collider != null)
                 {
-                    // No guard against repeat taps, so each tap during the 0.1-second fade adds
+                    // hasClicked keeps a repeat tap during the 0.1-second fade from adding
                     // another completion.
                     if (hit.transform.gameObject == view.BrokenThruster)
                     {
+                        hasClicked = true;
                         view.DialogThruster.DOFade(0, 0.1f)
                             .SetEase(Ease.Linear)
                             .SetLink(view.gameObject)

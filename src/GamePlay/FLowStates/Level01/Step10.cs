@@ -34,7 +34,7 @@ namespace GamePlay.FLowStates.Level01
             ;
             seqArm.Append(armTween)
                 .AppendInterval(0.5f)
-                .SetLoops(-1, LoopType.Yoyo);
+                .SetLoops(-1, LoopType.Restart);
             CompleteStep();
         }
 

@@ -9,6 +9,7 @@ namespace GamePlay.FLowStates.Level01
     public class Step12 : StepBase
     {
         private Level01View view;
+        private bool hasClicked = false;
 
         protected override void OnBegin()
         {
@@ -24,7 +25,7 @@ namespace GamePlay.FLowStates.Level01
 
         protected override void OnUpdate()
         {
-            if (Input.GetMouseButtonUp(0))
+            if (!hasClicked && Input.GetMouseButtonUp(0))
             {
                 var hit2D = Physics2D.Raycast(view.MainCamera.ScreenToWorldPoint(Input.mousePosition), view.MainCamera.transform.forward);
                 // Only a click on the banner counts. A click anywhere else is ignored, and the
@@ -36,6 +37,8 @@ namespace GamePlay.FLowStates.Level01
                     // and the step does not complete.
                     if (emptyItem != null)
                     {
+                        // A repeat tap while the banner flies must not claim another slot.
+                        hasClicked = true;
                         emptyItem.SetItem(ItemType.Banner);
                         view.DialogBox.gameObject.SetActive(false);
                         foreach (Transform child in view.DialogBox.transform)

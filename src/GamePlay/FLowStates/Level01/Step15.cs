@@ -30,7 +30,7 @@ namespace GamePlay.FLowStates.Level01
             
             // Each cycle is one swing (-10 to 10 and back, 0.2 s) followed by a 0.5 s pause,
             // repeating with no end. It stops only when the view object goes away.
-            sequence.Append(tween1).AppendInterval(0.5f).SetLoops(-1, LoopType.Yoyo);
+            sequence.Append(tween1).AppendInterval(0.5f).SetLoops(-1, LoopType.Restart);
             
             view.Inventory.OnUseItem = (itemType) =>
             {
