@@ -70,7 +70,7 @@ public abstract class GraphicProfile : UIBehaviour
         OnNormal();
     }
 
-    private void OnPointerEnter(BaseEventData baseEventData, object[] arg2)
+    private void OnPointerEnter(BaseEventData baseEventData, object[] args)
     {
         // While not interactable, events are dropped entirely, pointerPos included.
         if (NoAutoControl || !Interactable)
@@ -80,7 +80,7 @@ public abstract class GraphicProfile : UIBehaviour
         pointerPos = PointerPos.Inside;
     }
 
-    private void OnPointerDown(BaseEventData baseEventData, object[] arg2)
+    private void OnPointerDown(BaseEventData baseEventData, object[] args)
     {
         if (NoAutoControl || !Interactable)
             return;
@@ -88,7 +88,7 @@ public abstract class GraphicProfile : UIBehaviour
         OnPressed();
     }
 
-    private void OnPointerExit(BaseEventData baseEventData, object[] arg2)
+    private void OnPointerExit(BaseEventData baseEventData, object[] args)
     {
         if (NoAutoControl || !Interactable)
             return;
@@ -97,7 +97,7 @@ public abstract class GraphicProfile : UIBehaviour
         pointerPos = PointerPos.Outside;
     }
 
-    private void OnPointerUp(BaseEventData baseEventData, object[] arg2)
+    private void OnPointerUp(BaseEventData baseEventData, object[] args)
     {
         if (NoAutoControl || !Interactable)
             return;

@@ -138,7 +138,7 @@ namespace Game.Tests
             Assert.True(Shown("UseMagnet"));
             host.Wait(1f);
             Assert.True(Shown("Battery"));
-            Assert.True(View.Mouse.IsShoutingDown);
+            Assert.True(View.Mouse.IsShutDown);
             host.Wait(1f);
             Assert.False(Shown("Battery"));
             Assert.Equal(ItemType.Bettery, Slot(2).ItemType);

@@ -87,21 +87,21 @@ namespace CommonFramework.Runtime
             // dispatch. The change takes effect from the next trigger. An Action<object> added by
             // the non-generic overload is not an Action<T> when T is a value type, so it gets
             // args boxed.
-            if (eventList.TryGetValue(typeof(T), out var value))
-                foreach (var _value in value.ToArray())
-                    if (_value is Action<T> action)
+            if (eventList.TryGetValue(typeof(T), out var listeners))
+                foreach (var listener in listeners.ToArray())
+                    if (listener is Action<T> action)
                         action.Invoke(args);
                     else
-                        ((Action<object>)_value).Invoke(args);
+                        ((Action<object>)listener).Invoke(args);
         }
         [Obfuscation(Exclude = true, Feature = "renaming")]
         public static void TriggerEvent(object args, Type type)
         {
             // DynamicInvoke calls each entry by reflection, whatever its delegate type. args must
             // fit that delegate's parameter.
-            if (eventList.TryGetValue(type, out var value))
-                foreach (var _value in value.ToArray())
-                    _value.DynamicInvoke(new object[] { args });
+            if (eventList.TryGetValue(type, out var listeners))
+                foreach (var listener in listeners.ToArray())
+                    listener.DynamicInvoke(new object[] { args });
         }
 
         public static void ClearEvents()

@@ -53,11 +53,11 @@ namespace DORDALIX.UIFramework
             // Enabling matters because Update, LateUpdate and FixedUpdate run only while the
             // behaviour is enabled.
             listener.enabled = true;
-            if (GetMonoEvent(eventType, listener, out MonoEvent uiEvent))
+            if (GetMonoEvent(eventType, listener, out MonoEvent monoEvent))
             {
                 // Adding the same delegate again replaces its args instead of making it fire
                 // twice.
-                uiEvent.AddListener(triggerEvent, args);
+                monoEvent.AddListener(triggerEvent, args);
             }
         }
 

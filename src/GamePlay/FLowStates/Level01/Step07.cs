@@ -33,7 +33,7 @@ namespace GamePlay.FLowStates.Level01
                             return;
                         }
 
-                        view.Mouse.ShoutDown();
+                        view.Mouse.ShutDown();
                         
                         // Slot claimed before the 0.5-second flight and revealed on arrival.
                         inventoryEmptyItem.SetItem(ItemType.Bettery);

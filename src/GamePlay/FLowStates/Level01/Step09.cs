@@ -26,15 +26,15 @@ namespace GamePlay.FLowStates.Level01
             // From -10 to +10 degrees, the same 20-degree wiggle as the intro arm.
             view.DialogThruster.transform.SetEulerAngleZ(-10);
              
-            var seqArm = DOTween.Sequence().SetLink(view.gameObject);
-            var armTween = view.DialogThruster.transform.DOLocalRotate(new Vector3(0, 0, 10), 0.1f)
+            var seqThruster = DOTween.Sequence().SetLink(view.gameObject);
+            var thrusterTween = view.DialogThruster.transform.DOLocalRotate(new Vector3(0, 0, 10), 0.1f)
                     .SetLoops(2, LoopType.Yoyo)
                     .SetLink(view.gameObject)
                 ;
             ;
             // Loops forever and is tied to the view, not to this step, so it keeps running after
             // the bubble fades.
-            seqArm.Append(armTween)
+            seqThruster.Append(thrusterTween)
                 .AppendInterval(0.5f)
                 .SetLoops(-1, LoopType.Restart);
         }

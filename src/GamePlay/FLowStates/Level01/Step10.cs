@@ -26,13 +26,13 @@ namespace GamePlay.FLowStates.Level01
             view.DialogSpanner.transform.SetEulerAngleZ(-10);
              
             // Loops forever and outlives the step; it stops only when the view is destroyed.
-            var seqArm = DOTween.Sequence().SetLink(view.gameObject);
-            var armTween = view.DialogSpanner.transform.DOLocalRotate(new Vector3(0, 0, 10), 0.1f)
+            var seqSpanner = DOTween.Sequence().SetLink(view.gameObject);
+            var spannerTween = view.DialogSpanner.transform.DOLocalRotate(new Vector3(0, 0, 10), 0.1f)
                     .SetLoops(2, LoopType.Yoyo)
                     .SetLink(view.gameObject)
                 ;
             ;
-            seqArm.Append(armTween)
+            seqSpanner.Append(spannerTween)
                 .AppendInterval(0.5f)
                 .SetLoops(-1, LoopType.Restart);
             CompleteStep();

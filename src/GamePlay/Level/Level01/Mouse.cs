@@ -18,12 +18,12 @@ namespace GamePlay.Level.Level01
         private Sequence sequence;
         private Sequence patrolSequence;
         
-        private bool isShoutingDown;
-        public bool IsShoutingDown => isShoutingDown;
+        private bool isShutDown;
+        public bool IsShutDown => isShutDown;
 
         private void Awake ()
         {
-            isShoutingDown = false;
+            isShutDown = false;
             sequence = DOTween.Sequence().SetLink(gameObject);
             // 设置轮子转动
             Wheels.ForEach((wheel, index) =>
@@ -90,13 +90,13 @@ namespace GamePlay.Level.Level01
         }
 
         /// <summary>
-        /// Stops all motion for good; only IsShoutingDown records it.
+        /// Stops all motion for good; only IsShutDown records it.
         /// </summary>
-        public void ShoutDown()
+        public void ShutDown()
         {
             sequence.TryKill();
             patrolSequence.TryKill();
-            this.isShoutingDown = true;
+            this.isShutDown = true;
         }
     }
 }

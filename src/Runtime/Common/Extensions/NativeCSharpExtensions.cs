@@ -211,7 +211,7 @@ namespace Runtime.Common.Extensions
         {
             // Text that cannot be parsed gives default(TEnum), the value 0. Matching is
             // case-sensitive.
-            return Enum.TryParse(value, out TEnum colliderType) ? colliderType : default;
+            return Enum.TryParse(value, out TEnum result) ? result : default;
         }
     }
 }

@@ -37,12 +37,12 @@ namespace GamePlay.Level.Level01.Electric
         /// </summary>
         private void UpdateLightAndCheckPass()
         {
-            var b10 = InputBtn1.IsGreen;
-            Light1.SetLight(!b10);
-            var b20 = InputBtn2.IsGreen;
-            Light2.SetLight(!b10 && b20);
-            var eOr = ElectricElement1.IsOr;
-            var pass = eOr && !b10 && b20;
+            var isBtn1Green = InputBtn1.IsGreen;
+            Light1.SetLight(!isBtn1Green);
+            var isBtn2Green = InputBtn2.IsGreen;
+            Light2.SetLight(!isBtn1Green && isBtn2Green);
+            var isOr = ElectricElement1.IsOr;
+            var pass = isOr && !isBtn1Green && isBtn2Green;
             Light3.SetLight(pass);
             if (pass)
             {
