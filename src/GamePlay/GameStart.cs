@@ -12,9 +12,9 @@ namespace GamePlay
         /// </summary>
         void Awake()
         {
-            GamePlay.Managers.LevelMgr.Instance.Init();
-            GamePlay.Managers.GameMgr.Instance.Init();
-            GamePlay.Managers.GameMgr.Instance.StartGame();
+            LevelMgr.Instance.Init();
+            GameMgr.Instance.Init();
+            GameMgr.Instance.StartGame();
         }
     }
 }

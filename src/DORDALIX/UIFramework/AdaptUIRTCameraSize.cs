@@ -61,11 +61,11 @@ namespace DORDALIX.UIFramework
                     // width gives 1.
                     if (Screen.width >= Screen.height)//横屏
                     {
-                        scalePercent = ((float)Screen.height) / canvasScaler.referenceResolution.y;
+                        scalePercent = Screen.height / canvasScaler.referenceResolution.y;
                     }
                     else//竖屏  
                     {
-                        scalePercent = ((float)Screen.width) / canvasScaler.referenceResolution.x;
+                        scalePercent = Screen.width / canvasScaler.referenceResolution.x;
                     }
 
                     //RenderTexture相机要与object一致
@@ -97,11 +97,11 @@ namespace DORDALIX.UIFramework
                     float scalePercent;
                     if (Screen.width >= Screen.height)//横屏
                     {
-                        scalePercent = ((float)Screen.height) / canvasScaler.referenceResolution.y;
+                        scalePercent = Screen.height / canvasScaler.referenceResolution.y;
                     }
                     else//竖屏  
                     {
-                        scalePercent = ((float)Screen.width) / canvasScaler.referenceResolution.x;
+                        scalePercent = Screen.width / canvasScaler.referenceResolution.x;
                     }
                     // Screen position is divided by the same factor Awake applied to the view
                     // size, to undo the scaling before the camera casts.
@@ -128,11 +128,11 @@ namespace DORDALIX.UIFramework
                     float scalePercent;
                     if (Screen.width >= Screen.height)//横屏
                     {
-                        scalePercent = ((float)Screen.height) / canvasScaler.referenceResolution.y;
+                        scalePercent = Screen.height / canvasScaler.referenceResolution.y;
                     }
                     else//竖屏  
                     {
-                        scalePercent = ((float)Screen.width) / canvasScaler.referenceResolution.x;
+                        scalePercent = Screen.width / canvasScaler.referenceResolution.x;
                     }
                     return camera.WorldToScreenPoint(worldPos) * scalePercent;
                 }

@@ -7,9 +7,9 @@ namespace DORDALIX.UIFramework
     /// </summary>
     public class AnimationProfile : GraphicProfile
     {
-        public static readonly int NormalBoolID = Animator.StringToHash("Normal");
-        public static readonly int HoverBoolID = Animator.StringToHash("Hover");
-        public static readonly int PressedBoolID = Animator.StringToHash("Pressed");
+        public static readonly int NormalBoolID = Animator.StringToHash(NormalBool);
+        public static readonly int HoverBoolID = Animator.StringToHash(HoverBool);
+        public static readonly int PressedBoolID = Animator.StringToHash(PressedBool);
         public const string NormalBool = "Normal";
         public const string HoverBool = "Hover";
         public const string PressedBool = "Pressed";

@@ -148,11 +148,11 @@
               float current = (float)Screen.width / Screen.height;
               if (current > design)
               {
-                  return new Vector2Int(Screen.width, Mathf.RoundToInt((float)Screen.width / design));
+                  return new Vector2Int(Screen.width, Mathf.RoundToInt(Screen.width / design));
               }
               else if (current < design)
               {
-                  return new Vector2Int(Mathf.RoundToInt((float)Screen.height * design), Screen.height);
+                  return new Vector2Int(Mathf.RoundToInt(Screen.height * design), Screen.height);
               }
               else
               {

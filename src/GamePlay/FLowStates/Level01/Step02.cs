@@ -59,7 +59,6 @@ namespace GamePlay.FLowStates.Level01
                      .SetLoops(2, LoopType.Yoyo)
                      .SetLink(view.gameObject)
                  ;
-             ;
              // The wiggle sequence loops forever and is not part of seqAll, so completion does not
              // wait for it. It stops only when the view is destroyed.
              seqArm.Append(armTween)

@@ -31,7 +31,6 @@ namespace GamePlay.FLowStates.Level01
                     .SetLoops(2, LoopType.Yoyo)
                     .SetLink(view.gameObject)
                 ;
-            ;
             // Loops forever and is tied to the view, not to this step, so it keeps running after
             // the bubble fades.
             seqThruster.Append(thrusterTween)

@@ -31,7 +31,6 @@ namespace GamePlay.FLowStates.Level01
                     .SetLoops(2, LoopType.Yoyo)
                     .SetLink(view.gameObject)
                 ;
-            ;
             seqSpanner.Append(spannerTween)
                 .AppendInterval(0.5f)
                 .SetLoops(-1, LoopType.Restart);

@@ -19,7 +19,7 @@ namespace Runtime.Common.Extensions
             string[] roman = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
  
             StringBuilder builder = new StringBuilder();
-            for (var i = 0; i < 13; i++)
+            for (var i = 0; i < values.Length; i++)
             {
                 while (num >= values[i])
                 {
